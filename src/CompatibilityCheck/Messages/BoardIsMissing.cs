@@ -1,0 +1,25 @@
+using torneTec.Common.MessageHandler;
+
+namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
+{
+    /// <summary>
+    /// Raised when a board listed in the stored setup is not found; reported as module 211/54, code
+    /// 1.
+    /// </summary>
+    public class BoardIsMissing : BaseMessage
+    {
+        public BoardIsMissing(string Board, string Slot) : base(Severity.Error)
+        {
+            ModuleName = "CompatibilityCheck";
+            MainModuleNumber = 211;
+            SubModuleNumber = 54;
+            MessageCode = 1;
+            DialogFormat = DialogFormat.AllUserModesLegacy;
+
+            // Board comes first and Slot second, so the message text must refer to them in that
+            // order.
+            AddParameter(Board);
+            AddParameter(Slot);
+        }
+    }
+}

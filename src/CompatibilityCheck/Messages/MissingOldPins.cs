@@ -1,0 +1,23 @@
+using torneTec.Common.MessageHandler;
+
+namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
+{
+    /// <summary>
+    /// Raised when pins from the stored setup are missing; module 211/54, code 8.
+    /// </summary>
+    public class MissingOldPins : BaseMessage
+    {
+        public MissingOldPins(string param1, string param2) : base(Severity.Error)
+        {
+            ModuleName = "CompatibilityCheck";
+            MainModuleNumber = 211;
+            SubModuleNumber = 54;
+            MessageCode = 8;
+            DialogFormat = DialogFormat.AllUserModesLegacy;
+
+            AddParameter(param1);
+            // Argument order is kept, so the message text must expect this order.
+            AddParameter(param2);
+        }
+    }
+}

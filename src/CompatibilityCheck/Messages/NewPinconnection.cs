@@ -1,0 +1,23 @@
+using torneTec.Common.MessageHandler;
+
+namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
+{
+    /// <summary>
+    /// Raised for a pin connection not in the stored setup; module 211/54, code 7.
+    /// </summary>
+    public class NewPinconnection : BaseMessage
+    {
+        public NewPinconnection(string param1, string param2) : base(Severity.Error)
+        {
+            ModuleName = "CompatibilityCheck";
+            MainModuleNumber = 211;
+            SubModuleNumber = 54;
+            MessageCode = 7;
+            DialogFormat = DialogFormat.AllUserModesLegacy;
+
+            AddParameter(param1);
+            // Both values are strings and keep argument order inside the message.
+            AddParameter(param2);
+        }
+    }
+}

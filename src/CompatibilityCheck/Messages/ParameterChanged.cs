@@ -1,0 +1,26 @@
+using torneTec.Common.MessageHandler;
+
+namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
+{
+    /// <summary>
+    /// Raised when a parameter value changed; module 211/54, code 4, with three parameters in fixed
+    /// order.
+    /// </summary>
+    public class ParameterChanged : BaseMessage
+    {
+        public ParameterChanged(string param1, object param2, object param3) : base(Severity.Error)
+        {
+            ModuleName = "CompatibilityCheck";
+            MainModuleNumber = 211;
+            SubModuleNumber = 54;
+            MessageCode = 4;
+            DialogFormat = DialogFormat.AllUserModesLegacy;
+
+            AddParameter(param1);
+            AddParameter(param2);
+            // Parameters are added in argument order; swapping the arguments swaps them in the
+            // message.
+            AddParameter(param3);
+        }
+    }
+}

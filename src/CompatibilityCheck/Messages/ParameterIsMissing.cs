@@ -1,0 +1,24 @@
+using torneTec.Common.MessageHandler;
+
+namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
+{
+    /// <summary>
+    /// Raised when a stored parameter is missing; module 211/54, code 6, and both arguments accept
+    /// any object.
+    /// </summary>
+    public class ParameterIsMissing : BaseMessage
+    {
+        public ParameterIsMissing(object param1, object param2) : base(Severity.Error)
+        {
+            ModuleName = "CompatibilityCheck";
+            MainModuleNumber = 211;
+            SubModuleNumber = 54;
+            MessageCode = 6;
+            DialogFormat = DialogFormat.AllUserModesLegacy;
+
+            AddParameter(param1);
+            // Order matters: the message text reads the parameters by position, first then second.
+            AddParameter(param2);
+        }
+    }
+}
