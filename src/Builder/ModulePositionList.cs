@@ -10,7 +10,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
     /// Collects positions that pass every constraint. Duplicates and rejected positions are dropped
     /// without error, and positions keep the order in which they were accepted.
     /// </summary>
-    class ModulePositionList : IAdderList
+    class ModulePositionList : IAdderList, IEnumerable<ModulePosition>
     {
         private readonly IEnumerable<IConstraint> constraints;
         private readonly IPrototypeContainer prototypes;

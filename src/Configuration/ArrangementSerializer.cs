@@ -1,7 +1,6 @@
 namespace torneTec.HostCoreServer.HWSystem.Configuration
 {
     using torneTec.HostCoreServer;
-    using torneTec.HostCoreServer.HWSystem.Messages;
     using torneTec.HostCoreServer.SystemConfiguration;
 
     /// <summary>

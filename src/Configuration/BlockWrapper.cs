@@ -7,7 +7,6 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
     using torneTec.HostCoreServer.HWSystem.Configuration.Interfaces;
     using torneTec.HostCoreServer.HWSystem.Factory;
     using torneTec.HostCoreServer.HWSystem.Frame;
-    using torneTec.HostCoreServer.HWSystem.Messages;
     using torneTec.HostCoreServer.SystemConfiguration;
     using System;
     using System.Collections;

@@ -18,7 +18,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
     /// <seealso cref="ITreeCreator"/>
     /// </summary>
     public class HWSystemSpecification : IEnumerable<BlockWrapper>,
-                                         ITreeContainer
+                                         ITreeContainer, IHwConfigurationComponent
     {
         /// <summary>
         /// Only the application type is taken from the system configuration.
@@ -371,6 +371,23 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         #endregion
 
         #region ITreeContainer
+        /// <summary>
+        /// The channel tree items, used or not.
+        /// </summary>
+        public IEnumerable AllChannels
+        {
+            get
+            {
+                foreach (IStructureItem item in allTreeItems.Values)
+                {
+                    if (item is IChannel)
+                    {
+                        yield return item;
+                    }
+                }
+            }
+        }
+
         ICollection<IStructureItem> ITreeContainer.AllTreeItems
         {
             get

@@ -9,7 +9,7 @@ using IPort = torneTec.HostCoreServer.SystemConfiguration.IPort;
 namespace torneTec.HostCoreServer.HWSystem.Configuration
 {
 	/// <summary><see cref="IChannel"/> implementation for I/O channels.</summary>
-	public class ModuleChannelWrapper : IChannel
+	public class ModuleChannelWrapper : IChannel, ISubBlock
 	{
 		#region Construction
 

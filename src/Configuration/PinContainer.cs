@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using torneTec.HostCoreServer.HWSystem.Configuration.Interfaces;
-using torneTec.HostCoreServer.HWSystem.Data;
 using torneTec.HostCoreServer.HWSystem.Frame;
 using torneTec.HostCoreServer.SystemConfiguration;
 

@@ -12,6 +12,11 @@ namespace torneTec.HostCoreServer.HWSystem.HWLib
         private readonly List<ITreeItem> childs = new List<ITreeItem>();
         private readonly string system;
 
+        internal HWLibRootItem(string system)
+        {
+            this.system = system;
+        }
+
         public ComponentType Component
         {
             get

@@ -24,7 +24,7 @@ namespace torneTec.HostCoreServer.HWSystem.HWLib
             }
             IList<IHardwareObject> list = lib[system].GetAllElements();
             ITreeCreator creator = new HilCreator();
-            var rootItem = new HWLibRootItem();
+            var rootItem = new HWLibRootItem(system);
 
             foreach (var item in list)
             {

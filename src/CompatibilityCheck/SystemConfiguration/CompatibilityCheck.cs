@@ -4,7 +4,6 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
     using torneTec.HostCoreServer;
     using torneTec.HostCoreServer.CompatibilityCheck.SystemConfiguration;
     using torneTec.HostCoreServer.HWSystem.Frame;
-    using torneTec.HostCoreServer.HWSystem.Messages;
     using torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Diffs;
     using torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages;
     using torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Traverse;

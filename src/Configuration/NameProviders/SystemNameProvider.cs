@@ -37,7 +37,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.NameProviders
                 // STACKNAME must hold a string; any other type makes the cast throw.
                 stackName = (string)value.Value;
             }
-            return string.Format("{0}  ", realName, stackName).Trim();
+            return string.Format("{0} {1}", realName, stackName).Trim();
         }
     }
 }

@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using torneTec.HostCoreServer.HWSystem.Frame;
+
+namespace torneTec.HostCoreServer.HWSystem.Serialization
+{
+    /// <summary>
+    /// Saves a module block: a "ModuleBlock" node with its position, the values of its
+    /// configuration data and, per channel, the channel's number, name and values.
+    /// </summary>
+    public class ConfigurationSerializer
+    {
+        private const string ChannelNode = "Channel";
+        private const string ConfigDataNode = "ConfigData";
+
+        /// <summary>
+        /// The configuration element saved in the node, named after the memento of its position;
+        /// null for a node that holds no position.
+        /// </summary>
+        public IHWObjectConfiguration Deserialize(ICoreSerializeNode node, IMementoContainer mementos)
+        {
+            ICoreSerializeNode positionNode = ApplicationSerializer.GetNode(node, "Position");
+            ModulePosition position = positionNode == null ? null : ApplicationSerializer.ReadPosition(positionNode);
+            if (position == null)
+            {
+                return null;
+            }
+            StoredConfiguration configuration = new StoredConfiguration(position, mementos.GetMemento(position));
+            ReadValues(ApplicationSerializer.GetNode(node, ConfigDataNode), configuration.ConfigData);
+            for (int i = 0; i < node.Nodes.Count; i++)
+            {
+                ICoreSerializeNode channelNode = node.Nodes.Item(i);
+                if (channelNode.Name == ChannelNode)
+                {
+                    IDictionary<string, object> elements = ApplicationSerializer.GetElements(channelNode);
+                    StoredChannel channel = new StoredChannel((uint)elements["ChannelNo"], (string)elements["Name"]);
+                    ReadValues(ApplicationSerializer.GetNode(channelNode, ConfigDataNode), channel.ConfigData);
+                    configuration.Channels.Add(channel);
+                }
+            }
+            return configuration;
+        }
+
+        /// <summary>
+        /// The node written for the configuration, or null when it has no configuration data.
+        /// </summary>
+        public ICoreSerializeNode Serialize(IHWObjectConfiguration configuration, IHWMemento memento, ICoreSerializeNode parent)
+        {
+            if (configuration.ConfigData == null)
+            {
+                return null;
+            }
+            ICoreSerializeNode node = parent.Nodes.Create("ModuleBlock");
+            ApplicationSerializer.WritePosition(node, configuration.ModulePosition);
+            WriteValues(node, configuration.ConfigData);
+            IModuleConfiguration module = configuration as IModuleConfiguration;
+            if (module != null)
+            {
+                foreach (IModuleChannel channel in module.Channels)
+                {
+                    ICoreSerializeNode channelNode = node.Nodes.Create(ChannelNode);
+                    channelNode.Elements.Add("ChannelNo", channel.ChannelNo);
+                    channelNode.Elements.Add("Name", channel.Name);
+                    WriteValues(channelNode, channel.ConfigData);
+                }
+            }
+            return node;
+        }
+
+        private static void ReadValues(ICoreSerializeNode node, INode target)
+        {
+            if (node != null && target != null)
+            {
+                foreach (KeyValuePair<string, object> value in ApplicationSerializer.GetElements(node))
+                {
+                    target.AddValue(value.Key, value.Value);
+                }
+            }
+        }
+
+        private static void WriteValues(ICoreSerializeNode parent, INode values)
+        {
+            if (values != null)
+            {
+                ICoreSerializeNode node = parent.Nodes.Create(ConfigDataNode);
+                foreach (KeyValuePair<string, object> value in values)
+                {
+                    node.Elements.Add(value.Key, value.Value);
+                }
+            }
+        }
+    }
+}
