@@ -44,6 +44,23 @@ namespace torneTec.HostCoreServer.DataModelActions
         }
     }
 
+    /// <summary>A custom action that enables a monitoring, e.g. "SelfTest", on a node.</summary>
+    public class EnableActionEventArgs : ActionEventArgs
+    {
+        private readonly string monitoring;
+
+        public EnableActionEventArgs(string monitoring)
+            : base(ActionTarget.Event)
+        {
+            this.monitoring = monitoring;
+        }
+
+        public override string ToString()
+        {
+            return monitoring;
+        }
+    }
+
     /// <summary>A value was edited; the edit is not committed yet.</summary>
     public class ValueChangedActionEventArgs : ActionEventArgs
     {

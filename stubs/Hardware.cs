@@ -54,6 +54,9 @@ namespace torneTec.HostCoreServer.Stubs
         /// <summary>Every task run ("Stop " and the task for a stopped one), in order.</summary>
         public IList<string> Tasks { get; private set; }
 
+        /// <summary>The data the last task was run with.</summary>
+        public IDictionary<string, object> LastData { get; private set; }
+
         public Topology Topology { get; internal set; }
 
         /// <summary>An IO board's signals, or a connector's pins.</summary>
@@ -114,6 +117,7 @@ namespace torneTec.HostCoreServer.Stubs
         public void Run(string task, IDictionary<string, object> data = null)
         {
             Tasks.Add(task);
+            LastData = data;
             if (task == "Init.InitModule")
             {
                 connectorPins.Clear();
