@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using torneTec.HostCoreServer;
+using torneTec.HostCoreServer.HWSystem.Configuration;
+using torneTec.HostCoreServer.HWSystem.Frame;
+using torneTec.HostCoreServer.Stubs;
+using torneTec.HostCoreServer.SystemConfiguration;
+using Xunit;
+
+namespace HWSystem.Tests
+{
+    public class SaveLoadTests
+    {
+        private const string NamePath = "Configuration\\GlobalConfiguration\\Name";
+
+        private static readonly ModulePosition sensor = new ModulePosition(1, 1, 1, 1, 12, 2621, "IONode");
+
+        private static Host ConfiguredHost()
+        {
+            Host host = new Host().WithBoards(2601, 2621);
+            host.Channel(1, 2601, 1).IsUsed = true;
+            host.Channel(12, 2621, 2).IsUsed = true;
+            BlockWrapper block = host.Spec.GetConfigElement(sensor);
+            block.SubBlocks.Cast<ModuleChannelWrapper>().Last().IsUsed = true;
+            IConsistentValue name;
+            block.ConfigData.TryGetValue(NamePath, out name);
+            ((DataValue)name).Value = "Sensors";
+            ((DataValue)name).Commit();
+            return host;
+        }
+
+        private static void AssertReadBack(Host host, ICoreSerializeNode saved)
+        {
+            HWSystemSpecification reread = new HWSystemSpecification("BDH");
+            reread.SetTopology(host.Topology);
+            reread.Read(saved);
+
+            Assert.Equal(new[] { "DS2601 Actuator Board (Slot: 1) Channel 1", "DS2621 Sensor Board (Slot: 12) Channel 2" },
+                reread.AllChannels.Cast<ITreeItem>().Where(c => ((IChannel)c).IsUsed).Select(c => c.Parent.Name + " " + c.Name).OrderBy(n => n));
+            BlockWrapper block = reread.GetConfigElement(sensor);
+            IConsistentValue name;
+            Assert.True(block.ConfigData.TryGetValue(NamePath, out name));
+            Assert.Equal("Sensors", name.Value);
+            Assert.Equal(new[] { false, true }, block.SubBlocks.Cast<ModuleChannelWrapper>().Select(c => c.IsUsed));
+        }
+
+        [Fact]
+        public void WrittenConfigurationIsReadBackFromItsFile()
+        {
+            Host host = ConfiguredHost();
+            SerializeNode node = new SerializeNode("HWSystemConfiguration");
+            string file = Path.GetTempFileName();
+            try
+            {
+                host.Spec.Write(node);
+                node.Save(file);
+
+                AssertReadBack(host, SerializeNode.Load(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void OlderFormatIsMigratedBeforeItIsRead()
+        {
+            Host host = ConfiguredHost();
+            SerializeNode node = new SerializeNode("HWSystemConfiguration");
+            host.Spec.Write(node.Nodes.Create("HWSystem"));
+
+            AssertReadBack(host, node);
+        }
+
+        [Fact]
+        public void TopologyIsSavedToTheStoragePartAndLoadedBack()
+        {
+            Host host = new Host().WithBoards(2621);
+            StoragePart part = new StoragePart();
+            host.Spec.SaveTopology(new TransactionToken(part));
+
+            HWSystemSpecification loaded = new HWSystemSpecification("BDH");
+            loaded.LoadTopology(part);
+
+            Assert.True(part.Contains("HardwareTopology.htf"));
+            Assert.Equal(host.Topology.GetElements().Select(e => e.ModulePosition), loaded.Topology.GetElements().Select(e => e.ModulePosition));
+            Assert.Equal("DS2621 Sensor Board (Slot: 12)", loaded.GetTreeItem(sensor).Name);
+        }
+
+        [Fact]
+        public void TopologyFileIsReadAndWiredOrRefusedWhenNotGiven()
+        {
+            Host host = new Host().WithBoards(2621);
+            string file = Path.GetTempFileName();
+            try
+            {
+                using (Stream stream = File.Create(file))
+                {
+                    host.Topology.Save(stream);
+                }
+
+                Topology read = (Topology)host.Spec.LoadTopology(file);
+
+                Assert.Equal(host.Topology.GetElements().Count, read.GetElements().Count);
+                Assert.Equal(new[] { "X12.1" }, ((HardwareObject)read.GetHWObject(sensor)).Channels[0].Signals[0].Connected.Select(s => s.Name));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Throws<ArgumentNullException>(() => host.Spec.LoadTopology((string)null));
+            Assert.Throws<FileNotFoundException>(() => host.Spec.LoadTopology(file));
+        }
+    }
+}
