@@ -49,8 +49,8 @@ class Program
         HWSystemSpecification reread = new HWSystemSpecification("BDH");
         reread.SetTopology(spec.Topology);
         reread.Read(SerializeNode.Load(file));
-        Console.WriteLine("\nWritten to {0}; used channels read back: {1}", file,
-            string.Join(", ", reread.AllChannels.Cast<IChannel>().Where(c => c.IsUsed).Select(c => ((ITreeItem)c).Parent.Name + " / " + ((ITreeItem)c).Name)));
+        Console.WriteLine("\nUsed channels written to {0}: {1}", file, UsedChannels(spec));
+        Console.WriteLine("Used channels read back: {0}", UsedChannels(reread));
 
         Topology other = (Topology)((ICloneable)spec.Topology).Clone();
         if (lastBoard != null)
@@ -67,6 +67,11 @@ class Program
 
         ITreeItem library = Singleton.GetObject<IHwLibrary>().Get("SmartHil");
         Console.WriteLine("\nHardware library {0}: {1}", library.Name, string.Join(", ", library.SubTreeItems.Cast<ITreeItem>().Select(i => i.Name)));
+    }
+
+    static string UsedChannels(HWSystemSpecification spec)
+    {
+        return string.Join(", ", spec.AllChannels.Cast<ITreeItem>().Where(c => ((IChannel)c).IsUsed).Select(c => c.Parent.Name + " / " + c.Name));
     }
 
     static void Print(ITreeItem item, int depth)
