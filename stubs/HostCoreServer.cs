@@ -7,7 +7,6 @@ namespace torneTec.HostCoreServer
 {
     public enum ConfigurationStatus
     {
-        Unchanged,
         Changed
     }
 

@@ -28,10 +28,7 @@ namespace torneTec.Common.MessageHandler
 
         public BaseMessage(Severity severity)
         {
-            Severity = severity;
         }
-
-        public Severity Severity { get; private set; }
 
         public string ModuleName { get; protected set; }
 

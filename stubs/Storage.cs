@@ -125,11 +125,6 @@ namespace torneTec.HostCoreServer.Stubs
             xml.Save(file);
         }
 
-        public override string ToString()
-        {
-            return xml.ToString();
-        }
-
         private class NodeCollection : ICoreSerializeNodeCollection
         {
             private readonly XElement xml;

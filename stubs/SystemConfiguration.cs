@@ -183,11 +183,8 @@ namespace torneTec.HostCoreServer.SystemConfiguration
     {
         public TreesChangedEventArgs(object source, IDictionary<ITreeItem, TreeModification> modifications)
         {
-            Source = source;
             Modifications = modifications;
         }
-
-        public object Source { get; private set; }
 
         public IDictionary<ITreeItem, TreeModification> Modifications { get; private set; }
     }
@@ -197,12 +194,9 @@ namespace torneTec.HostCoreServer.SystemConfiguration
         public BlockChangedEventArgs(ISubBlock block, BlockModifications modification)
         {
             Block = block;
-            Modification = modification;
         }
 
         public ISubBlock Block { get; private set; }
-
-        public BlockModifications Modification { get; private set; }
     }
 
     public delegate void CheckCompatibiltyDelegate();

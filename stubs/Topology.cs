@@ -23,7 +23,6 @@ namespace torneTec.HostCoreServer.Stubs
         public Topology(string systemType)
         {
             SystemType = systemType;
-            Tasks = new List<string>();
         }
 
         public event EventHandler TopologyModified;
@@ -36,8 +35,6 @@ namespace torneTec.HostCoreServer.Stubs
         {
             get { return access; }
         }
-
-        public IList<string> Tasks { get; private set; }
 
         public void Add(HardwareObject element)
         {
@@ -84,7 +81,6 @@ namespace torneTec.HostCoreServer.Stubs
         /// <summary>"Undo.Init.Routing" takes every wire away.</summary>
         public void Run(string task, IDictionary<string, object> data = null)
         {
-            Tasks.Add(task);
             if (task == "Undo.Init.Routing")
             {
                 foreach (HardwareObject element in elements)
@@ -99,7 +95,6 @@ namespace torneTec.HostCoreServer.Stubs
 
         public void Stop(string task)
         {
-            Tasks.Add("Stop " + task);
         }
 
         /// <summary>An offline copy with the same elements, wired anew.</summary>
