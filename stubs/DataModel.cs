@@ -64,11 +64,17 @@ namespace torneTec.HostCoreServer.Stubs
         public DataNode Copy()
         {
             DataNode copy = new DataNode(Name);
-            foreach (KeyValuePair<string, object> value in this)
-            {
-                copy.AddValue(value.Key, value.Value);
-            }
+            copy.AddValues(this);
             return copy;
+        }
+
+        /// <summary>Sets each of the values, as AddValue does.</summary>
+        public void AddValues(IEnumerable<KeyValuePair<string, object>> values)
+        {
+            foreach (KeyValuePair<string, object> value in values)
+            {
+                AddValue(value.Key, value.Value);
+            }
         }
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator()

@@ -295,19 +295,11 @@ namespace torneTec.HostCoreServer.Stubs
             hardware.Tasks.Add(task);
             if (task == "Read.Configuration")
             {
-                Copy(hardware.Device, configData);
+                configData.AddValues(hardware.Device);
             }
             else if (task == "Write.Configuration")
             {
-                Copy(configData, hardware.Device);
-            }
-        }
-
-        private static void Copy(DataNode source, DataNode target)
-        {
-            foreach (KeyValuePair<string, object> value in source)
-            {
-                target.AddValue(value.Key, value.Value);
+                hardware.Device.AddValues(configData);
             }
         }
     }

@@ -181,10 +181,7 @@ namespace torneTec.HostCoreServer.Stubs
             string name = (string)xml.Attribute("Name");
             HardwareObject element = new HardwareObject(position, name, XmlValues.FromXml(name, xml.Element("Properties")),
                 (bool)xml.Attribute("Configurable"));
-            foreach (KeyValuePair<string, object> value in XmlValues.FromXml(name, xml.Element("Device")))
-            {
-                element.Device.AddValue(value.Key, value.Value);
-            }
+            element.Device.AddValues(XmlValues.FromXml(name, xml.Element("Device")));
             foreach (XElement channel in xml.Elements("Channel"))
             {
                 HardwareChannel added = element.AddChannel((string)channel.Attribute("Name"), (string)channel.Attribute("Direction"));

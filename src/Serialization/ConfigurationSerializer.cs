@@ -70,10 +70,7 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
         {
             if (node != null && target != null)
             {
-                foreach (KeyValuePair<string, object> value in ApplicationSerializer.GetElements(node))
-                {
-                    target.AddValue(value.Key, value.Value);
-                }
+                StoredConfiguration.Copy(ApplicationSerializer.GetElements(node), target);
             }
         }
 

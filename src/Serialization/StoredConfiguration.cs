@@ -61,9 +61,12 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
             return creator == null ? null : creator.CreateNode(name);
         }
 
-        private static void Copy(INode source, INode target)
+        /// <summary>
+        /// Sets each of the values in the target node.
+        /// </summary>
+        internal static void Copy(IEnumerable<KeyValuePair<string, object>> values, INode target)
         {
-            foreach (KeyValuePair<string, object> value in source)
+            foreach (KeyValuePair<string, object> value in values)
             {
                 target.AddValue(value.Key, value.Value);
             }
