@@ -5,12 +5,14 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
 {
     /// <summary>
     /// Saves a module block: a "ModuleBlock" node with its position, the values of its
-    /// configuration data and, per channel, the channel's number, name and values.
+    /// configuration data, its ports and, per channel, the channel's number, name, values and
+    /// ports. A port is saved with its type and the values of its properties.
     /// </summary>
     public class ConfigurationSerializer
     {
         private const string ChannelNode = "Channel";
         private const string ConfigDataNode = "ConfigData";
+        private const string PortNode = "Port";
 
         /// <summary>
         /// The configuration element saved in the node, named after the memento of its position;
@@ -26,6 +28,7 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
             }
             StoredConfiguration configuration = new StoredConfiguration(position, mementos.GetMemento(position));
             ReadValues(ApplicationSerializer.GetNode(node, ConfigDataNode), configuration.ConfigData);
+            ReadPorts(node, configuration.ModulePorts);
             for (int i = 0; i < node.Nodes.Count; i++)
             {
                 ICoreSerializeNode channelNode = node.Nodes.Item(i);
@@ -34,6 +37,7 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
                     IDictionary<string, object> elements = ApplicationSerializer.GetElements(channelNode);
                     StoredChannel channel = new StoredChannel((uint)elements["ChannelNo"], (string)elements["Name"]);
                     ReadValues(ApplicationSerializer.GetNode(channelNode, ConfigDataNode), channel.ConfigData);
+                    ReadPorts(channelNode, channel.ModulePorts);
                     configuration.Channels.Add(channel);
                 }
             }
@@ -55,15 +59,41 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
             IModuleConfiguration module = configuration as IModuleConfiguration;
             if (module != null)
             {
+                WritePorts(node, module.ModulePorts);
                 foreach (IModuleChannel channel in module.Channels)
                 {
                     ICoreSerializeNode channelNode = node.Nodes.Create(ChannelNode);
                     channelNode.Elements.Add("ChannelNo", channel.ChannelNo);
                     channelNode.Elements.Add("Name", channel.Name);
                     WriteValues(channelNode, channel.ConfigData);
+                    WritePorts(channelNode, channel.ModulePorts);
                 }
             }
             return node;
+        }
+
+        private static void ReadPorts(ICoreSerializeNode node, ICollection<IModulePort> ports)
+        {
+            for (int i = 0; i < node.Nodes.Count; i++)
+            {
+                ICoreSerializeNode portNode = node.Nodes.Item(i);
+                if (portNode.Name == PortNode)
+                {
+                    StoredPort port = new StoredPort((string)ApplicationSerializer.GetElements(portNode)["PortType"]);
+                    ReadValues(ApplicationSerializer.GetNode(portNode, ConfigDataNode), port.Properties);
+                    ports.Add(port);
+                }
+            }
+        }
+
+        private static void WritePorts(ICoreSerializeNode parent, IEnumerable<IModulePort> ports)
+        {
+            foreach (IModulePort port in ports)
+            {
+                ICoreSerializeNode node = parent.Nodes.Create(PortNode);
+                node.Elements.Add("PortType", port.SignalPosition.PortType);
+                WriteValues(node, port.Properties);
+            }
         }
 
         private static void ReadValues(ICoreSerializeNode node, INode target)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using torneTec.HostCoreServer.HWSystem.Frame;
 using torneTec.HostCoreServer.HWSystem.Frame.Builder;
+using torneTec.HostCoreServer.SystemConfiguration;
 
 namespace torneTec.HostCoreServer.HWSystem.Serialization
 {
@@ -90,5 +91,18 @@ namespace torneTec.HostCoreServer.HWSystem.Serialization
         public INode ConfigData { get; private set; }
 
         public ICollection<IModulePort> ModulePorts { get; private set; }
+    }
+
+    internal class StoredPort : IModulePort
+    {
+        internal StoredPort(string portType)
+        {
+            SignalPosition = new SignalPosition(portType);
+            Properties = StoredConfiguration.CreateNode(portType);
+        }
+
+        public SignalPosition SignalPosition { get; private set; }
+
+        public INode Properties { get; private set; }
     }
 }

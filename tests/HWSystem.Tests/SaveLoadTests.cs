@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using torneTec.HostCoreServer;
@@ -43,6 +45,21 @@ namespace HWSystem.Tests
             Assert.True(block.ConfigData.TryGetValue(NamePath, out name));
             Assert.Equal("Sensors", name.Value);
             Assert.Equal(new[] { false, true }, block.SubBlocks.Cast<ModuleChannelWrapper>().Select(c => c.IsUsed));
+            Assert.Equal(10, Ports(host.Spec).Length);
+            Assert.Equal(Ports(host.Spec), Ports(reread));
+        }
+
+        /// <summary>Each port of the blocks and their channels: owner, type, name and direction.</summary>
+        private static string[] Ports(HWSystemSpecification spec)
+        {
+            return spec.SelectMany(b => Ports(b.Name, b.InnerPorts, b.OuterPorts).Concat(b.SubBlocks.Cast<ModuleChannelWrapper>()
+                .SelectMany(c => Ports(b.Name + " " + c.Name, c.InnerPorts, c.OuterPorts)))).ToArray();
+        }
+
+        private static IEnumerable<string> Ports(string owner, ICollection inner, ICollection outer)
+        {
+            return inner.Cast<ModulePortWrapper>().Concat(outer.Cast<ModulePortWrapper>())
+                .Select(p => owner + " " + p.Position.PortType + " " + p.Name + " " + p.Direction);
         }
 
         [Fact]
