@@ -122,6 +122,14 @@ namespace torneTec.HostCoreServer.Stubs
             {
                 topology.Add(FromXml(element));
             }
+            Dictionary<string, ISignal> signals = topology.elements.SelectMany(e => e.Signals).ToDictionary(s => s.Pin.Id);
+            foreach (XElement signal in xml.Descendants().Where(x => x.Attribute("Connected") != null))
+            {
+                foreach (string id in ((string)signal.Attribute("Connected")).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    signals[(string)signal.Attribute("Id")].Connected.Add(signals[id]);
+                }
+            }
             return topology;
         }
 
@@ -171,7 +179,15 @@ namespace torneTec.HostCoreServer.Stubs
                 element.Channels.Select(c => new XElement("Channel",
                     new XAttribute("Name", c.Name),
                     new XAttribute("Direction", c.Direction),
-                    c.Signals.Select(s => new XElement("Signal", new XAttribute("Name", s.Name), new XAttribute("Type", s.Pin.Type))))));
+                    c.Signals.Select(s => new XElement("Signal", new XAttribute("Name", s.Name), new XAttribute("Type", s.Pin.Type), Wiring(s))))),
+                element.ConnectorPins.Select(s => new XElement("Pin", new XAttribute("Name", s.Name), new XAttribute("Number", s.Pin.PinNumber),
+                    new XAttribute("Type", s.Pin.Type), Wiring(s))));
+        }
+
+        /// <summary>The signal's pin id and the pin ids of the signals it is wired to.</summary>
+        private static XAttribute[] Wiring(Signal signal)
+        {
+            return new[] { new XAttribute("Id", signal.Pin.Id), new XAttribute("Connected", string.Join(" ", signal.Connected.Select(c => c.Pin.Id))) };
         }
 
         private static HardwareObject FromXml(XElement xml)
@@ -189,6 +205,11 @@ namespace torneTec.HostCoreServer.Stubs
                 {
                     added.AddSignal((string)signal.Attribute("Name"), (string)signal.Attribute("Type"));
                 }
+            }
+            foreach (XElement pin in xml.Elements("Pin"))
+            {
+                element.ConnectorPins.Add(new Signal((string)pin.Attribute("Name"),
+                    new PinPosition((string)pin.Attribute("Id"), (uint)pin.Attribute("Number"), (string)pin.Attribute("Type"))));
             }
             return element;
         }
@@ -310,7 +331,7 @@ namespace torneTec.HostCoreServer.Stubs
         }
     }
 
-    /// <summary>Reads the files that Topology.Save writes.</summary>
+    /// <summary>Reads the files that Topology.Save writes, with their connector pins and wiring.</summary>
     [Serializer("")]
     public class TopologyDeserializer : IDeserializer
     {

@@ -865,7 +865,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                 // FileNotFoundException, both before any deserializer is created.
                 if (filename == null)
                 {
-                    throw new ArgumentNullException(filename);
+                    throw new ArgumentNullException("filename");
                 }
                 else if (!System.IO.File.Exists(filename))
                 {

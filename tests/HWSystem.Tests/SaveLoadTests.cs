@@ -104,6 +104,15 @@ namespace HWSystem.Tests
             Assert.True(part.Contains("HardwareTopology.htf"));
             Assert.Equal(host.Topology.GetElements().Select(e => e.ModulePosition), loaded.Topology.GetElements().Select(e => e.ModulePosition));
             Assert.Equal("DS2621 Sensor Board (Slot: 12)", loaded.GetTreeItem(sensor).Name);
+            Assert.Contains("X12.1 CON.12.1 Connector: Sig IO12.1.1", Wiring(host.Topology));
+            Assert.Equal(Wiring(host.Topology), Wiring(loaded.Topology));
+        }
+
+        /// <summary>Each signal and connector pin with its pin and the signals wired to it.</summary>
+        private static string[] Wiring(ITopology topology)
+        {
+            return topology.GetElements().Cast<IIONode>().SelectMany(e => e.Signals)
+                .Select(s => s.Name + " " + s.Pin.Id + " " + s.Pin.Type + ": " + string.Join(", ", s.Connected.Select(c => c.Name + " " + c.Pin.Id))).ToArray();
         }
 
         [Fact]
@@ -127,7 +136,7 @@ namespace HWSystem.Tests
             {
                 File.Delete(file);
             }
-            Assert.Throws<ArgumentNullException>(() => host.Spec.LoadTopology((string)null));
+            Assert.Equal("filename", Assert.Throws<ArgumentNullException>(() => host.Spec.LoadTopology((string)null)).ParamName);
             Assert.Throws<FileNotFoundException>(() => host.Spec.LoadTopology(file));
         }
     }
