@@ -17,7 +17,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         /// the constructor or Properties before they are used.
         /// </summary>
         private IConsistentNode data;
-        private List<ILink> mappingLinks;
+        private List<ILink> mappingLinks = new List<ILink>();
         private HWSystem.Frame.INode node;
 
         /// <summary>Initializes a new instance of the <see cref="T:HostCoreServer.HWSystem.Configuration.BasePort" /> class.</summary>

@@ -209,7 +209,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                     // only "Connector" pins, so the two lists split the pins between them.
                     foreach (IModulePort port in signalFinder.CopyPinsExcludingTypes<IModulePort>(0, new string[] { "Connector" }))
                     {
-                        list.Add(new ModulePortWrapper(port));
+                        list.Add(new ModulePortWrapper(port, this, true));
                     }
                     innerPorts = list.ToArray();
                 }
@@ -285,7 +285,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                     List<IPort> list = new List<IPort>();
                     foreach (IModulePort port in signalFinder.CopyPinsIncludingTypes<IModulePort>(0, new string[] { "Connector" }))
                     {
-                        list.Add(new ModulePortWrapper(port));
+                        list.Add(new ModulePortWrapper(port, this, false));
                     }
                     outerPorts = list.ToArray();
                 }

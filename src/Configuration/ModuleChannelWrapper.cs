@@ -89,7 +89,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
 					// The finder reads ChannelNo 0 as the module's own ports and ChannelNo n as
 					// channel index n-1.
 					foreach (IModulePort signal in this.parent.SignalFinder.CopyPinsExcludingTypes<IModulePort>(this.channel.ChannelNo, new string[] { "Connector" }))
-						ports.Add(new ModulePortWrapper(signal));
+						ports.Add(new ModulePortWrapper(signal, this, true));
 					this.innerPorts = ports.ToArray();
 				}
 				return this.innerPorts;
@@ -147,7 +147,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
 					// Built once and cached like InnerPorts, using the complementary "Connector"
 					// filter.
 					foreach (IModulePort signal in this.parent.SignalFinder.CopyPinsIncludingTypes<IModulePort>(this.channel.ChannelNo, new string[] { "Connector" }))
-						ports.Add(new ModulePortWrapper(signal));
+						ports.Add(new ModulePortWrapper(signal, this, false));
 					this.outerPorts = ports.ToArray();
 				}
 				return this.outerPorts;

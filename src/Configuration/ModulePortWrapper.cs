@@ -18,8 +18,11 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         /// <summary>The base port to use.</summary>
         private BasePort basePort;
 
-        /// <summary>Current parent.</summary>
-        private BlockWrapper parent;
+        /// <summary>Current parent: the module channel or module the port belongs to.</summary>
+        private ISubBlock parent;
+
+        /// <summary>Whether the port is an inner port of its parent.</summary>
+        private bool innerPort;
 
         /// <summary>Position of the signal.</summary>
         private SignalPosition position;
@@ -31,11 +34,12 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         private readonly List<ILink> userRoutingLinks = new List<ILink>();
 
         /// <summary>
-        /// Connector ports take their position from Position. Members that read basePort need
-        /// Properties to be an IDataModelNode, otherwise basePort stays null.
+        /// Connector ports take their position from Position and are outer ports. Members that
+        /// read basePort need Properties to be an IDataModelNode, otherwise basePort stays null.
         /// </summary>
-        internal ModulePortWrapper(IConnectorPort port)
+        internal ModulePortWrapper(IConnectorPort port, ISubBlock parent)
         {
+            this.parent = parent;
             this.position = port.Position;
             IDataModelNode dm = port.Properties as IDataModelNode;
             if (dm != null)
@@ -45,8 +49,10 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         /// Module ports take their position from SignalPosition. The same IDataModelNode
         /// requirement applies as for connector ports.
         /// </summary>
-        internal ModulePortWrapper(IModulePort port)
+        internal ModulePortWrapper(IModulePort port, ISubBlock parent, bool innerPort)
         {
+            this.parent = parent;
+            this.innerPort = innerPort;
             this.position = port.SignalPosition;
             IDataModelNode dm = port.Properties as IDataModelNode;
             if (dm != null)
@@ -95,7 +101,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             {
                 lock(this.syncRoot)
                 {
-                    return true;
+                    return this.innerPort;
                 }
             }
         }
@@ -115,7 +121,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             {
                 lock(this.syncRoot)
                 {
-                    return parent;
+                    return (parent.ParentBlock ?? parent) as IBlock;
                 }
             }
         }

@@ -400,9 +400,9 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
 
     public void OnConfigurationStatusChanged(ConfigurationStatus status)
     {
-      // Requires Properties to have been set by an earlier Update. The root is passed on only when
-      // it is an IConsistentNode, otherwise as null.
-      this.DisplayVisitor.OnConfigurationStatusChanged(status, this.Properties.Root as IConsistentNode);
+      // The root is passed on only when Properties is set and its root is an IConsistentNode,
+      // otherwise as null.
+      this.DisplayVisitor.OnConfigurationStatusChanged(status, this.Properties?.Root as IConsistentNode);
     }
 
     /// <summary>Called when a property is hidden.</summary>
@@ -457,7 +457,10 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
       }
 
       // Dropping the cached visitor forces it to be rebuilt with the updated data on next access.
-      this.displayVisitor = null;
+      lock (this.syncRoot)
+      {
+        this.displayVisitor = null;
+      }
     }
 
     #endregion

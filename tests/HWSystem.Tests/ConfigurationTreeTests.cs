@@ -134,6 +134,29 @@ namespace HWSystem.Tests
         }
 
         [Fact]
+        public void ChannelPortsKnowTheirSideAndTheBlocksTheyBelongTo()
+        {
+            Topology topology = new Topology("SmartHil");
+            topology.Add(new HardwareObject(new ModulePosition(1, 0, 0, 0, 0, 0, "System"), "Bench", new DataNode("Bench"), false));
+            HardwareObject board = new HardwareObject(Position(5, 2621, "IONode"), "DS2621", new DataNode("DS2621"), true);
+            board.AddChannel("Channel 1", "IN").AddSignal("Sig", "Analog").AddSignal("Pin", "Connector");
+            topology.Add(board);
+            HWSystemSpecification spec = new HWSystemSpecification("BDH");
+            spec.SetTopology(topology);
+
+            BlockWrapper block = spec.GetConfigElement(board.ModulePosition);
+            ModuleChannelWrapper channel = block.SubBlocks.Cast<ModuleChannelWrapper>().Single();
+            ModulePortWrapper inner = channel.InnerPorts.Cast<ModulePortWrapper>().Single();
+            ModulePortWrapper outer = channel.OuterPorts.Cast<ModulePortWrapper>().Single();
+
+            Assert.True(inner.IsInnerPort);
+            Assert.False(outer.IsInnerPort);
+            Assert.Same(channel, outer.Parent);
+            Assert.Same(block, outer.MainBlock);
+            Assert.Empty(new BasePort(outer.Properties).Links);
+        }
+
+        [Fact]
         public void ChannelSelectionFollowsTheChannelsInUse()
         {
             Host host = new Host().WithBoards(2621);

@@ -118,6 +118,7 @@ namespace HWSystem.Tests
             Assert.Equal(new[] { "Monitoring.Activation.SelfTest", "Monitoring.Execution.SelfTest" }, ps.Tasks);
             Assert.Equal("SelfTest", ps.LastData["MonitoringType"]);
 
+            name.Value = null;
             name.Value = "Output";
             name.Commit();
             Assert.Equal(new ISubBlock[] { block }, changedBlocks);
@@ -129,6 +130,12 @@ namespace HWSystem.Tests
             Assert.Single(changedBlocks);
             name.Set("Silent");
             Assert.Equal(2, changedBlocks.Count);
+
+            Topology bare = new Topology("PSSC");
+            bare.Add(new HardwareObject(new ModulePosition(1, 0, 0, 0, 0, 0, "System"), "Bench", null, false));
+            HWSystemSpecification bareSpec = new HWSystemSpecification("PSSC");
+            bareSpec.SetTopology(bare);
+            ((StructureItem)bareSpec.TreeRoot).OnConfigurationStatusChanged(ConfigurationStatus.Changed);
         }
 
         [Fact]

@@ -96,7 +96,7 @@ namespace HWSystem.Tests
         }
 
         [Fact]
-        public void SensorRuleKeepsSlot13OnlyWhenItComesFirstAndTiesKeepTheEarlier()
+        public void SensorRuleKeepsSlot13OnlyWhenNoOtherIsOfferedAndTiesKeepTheEarlier()
         {
             Func<uint[], uint[]> sensorSlots = slots => new SensorBoardPositionRule()
                 .Filter(slots.Select(s => new ModulePosition(1, 1, 1, 1, s, 2621, "IONode"))).Select(p => p.Slot).ToArray();
@@ -104,7 +104,8 @@ namespace HWSystem.Tests
             ModulePosition second = new ModulePosition(1, 1, 1, 1, 5, 2601, "IONode");
 
             Assert.Equal(new uint[] { 9 }, sensorSlots(new uint[] { 4, 13, 9 }));
-            Assert.Equal(new uint[] { 13 }, sensorSlots(new uint[] { 13, 4, 9 }));
+            Assert.Equal(new uint[] { 9 }, sensorSlots(new uint[] { 13, 4, 9 }));
+            Assert.Equal(new uint[] { 13 }, sensorSlots(new uint[] { 13 }));
             Assert.Same(first, new ActorBoardPositionRule().Filter(new[] { first, second }).Single());
         }
 

@@ -13,11 +13,11 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Rules
 
         /// <summary>
         /// Keeps the highest slot other than 13 for DS 2621. Slots 4, 13 and 9 leave 9. Slot 13 is
-        /// kept only if it comes first.
+        /// kept only if no other slot is offered.
         /// </summary>
         protected override bool IsBetter(ModulePosition latestPosition, ModulePosition position)
         {
-            return latestPosition.Slot < position.Slot && !(position.Slot == BusSlot);
+            return (latestPosition.Slot < position.Slot || latestPosition.Slot == BusSlot) && !(position.Slot == BusSlot);
         }
     }
 }

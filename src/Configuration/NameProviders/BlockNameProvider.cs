@@ -107,7 +107,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.NameProviders
                     // Only a real change is recorded. Setting the same value again leaves the
                     // watcher untouched.
                     var changedEvent = e as ValueChangedActionEventArgs;
-                    if (changedEvent != null && false == changedEvent.OldValue.Equals(changedEvent.NewValue))
+                    if (changedEvent != null && false == Equals(changedEvent.OldValue, changedEvent.NewValue))
                     {
                         this.blockChangedWatcher.Add(sender);
                     }
