@@ -23,6 +23,17 @@ namespace HWSystem.Tests
             return new ModulePosition(1, 1, 1, 1, slot, ds, type, channel);
         }
 
+        /// <summary>The specification of a topology of the System "Bench" and the given board.</summary>
+        private static HWSystemSpecification Bench(HardwareObject board)
+        {
+            Topology topology = new Topology("SmartHil");
+            topology.Add(new HardwareObject(new ModulePosition(1, 0, 0, 0, 0, 0, "System"), "Bench", new DataNode("Bench"), false));
+            topology.Add(board);
+            HWSystemSpecification spec = new HWSystemSpecification("BDH");
+            spec.SetTopology(topology);
+            return spec;
+        }
+
         [Fact]
         public void SpecificationBuildsNamesAndSelectsTheTreeOfItsTopology()
         {
@@ -117,14 +128,10 @@ namespace HWSystem.Tests
         [Fact]
         public void NameProvidersFallBackWhereTheirDataIsMissing()
         {
-            Topology topology = new Topology("SmartHil");
-            topology.Add(new HardwareObject(new ModulePosition(1, 0, 0, 0, 0, 0, "System"), "Bench", new DataNode("Bench"), false));
             HardwareObject board = new HardwareObject(Position(5, 2621, "IONode"), "DS2621", new DataNode("DS2621"), false);
             board.AddChannel("Channel 1", "IN");
-            topology.Add(board);
-            HWSystemSpecification spec = new HWSystemSpecification("BDH");
 
-            spec.SetTopology(topology);
+            HWSystemSpecification spec = Bench(board);
 
             Assert.Equal("Bench", spec.TreeRoot.Name);
             Assert.Equal("DS2621 (Slot: 5)", spec.GetTreeItem(board.ModulePosition).Name);
@@ -136,13 +143,9 @@ namespace HWSystem.Tests
         [Fact]
         public void ChannelPortsKnowTheirSideAndTheBlocksTheyBelongTo()
         {
-            Topology topology = new Topology("SmartHil");
-            topology.Add(new HardwareObject(new ModulePosition(1, 0, 0, 0, 0, 0, "System"), "Bench", new DataNode("Bench"), false));
             HardwareObject board = new HardwareObject(Position(5, 2621, "IONode"), "DS2621", new DataNode("DS2621"), true);
             board.AddChannel("Channel 1", "IN").AddSignal("Sig", "Analog").AddSignal("Pin", "Connector");
-            topology.Add(board);
-            HWSystemSpecification spec = new HWSystemSpecification("BDH");
-            spec.SetTopology(topology);
+            HWSystemSpecification spec = Bench(board);
 
             BlockWrapper block = spec.GetConfigElement(board.ModulePosition);
             ModuleChannelWrapper channel = block.SubBlocks.Cast<ModuleChannelWrapper>().Single();
