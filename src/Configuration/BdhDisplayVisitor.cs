@@ -58,7 +58,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         if (ioNode.ModulePosition.DSNumber == 2901)
         {
           IConsistentElement dm = GetDataModelNode(((IHWSystemTreeItem)ioNode).Properties);
-          adder("BatteryControl", (IConsistentElement)dm);
+          adder("BatteryControl", dm);
           break;
         }
       }

@@ -213,7 +213,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                     }
                     innerPorts = list.ToArray();
                 }
-                return (ICollection)innerPorts;
+                return innerPorts;
             }
         }
 
@@ -289,7 +289,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                     }
                     outerPorts = list.ToArray();
                 }
-                return (ICollection)outerPorts;
+                return outerPorts;
             }
         }
 

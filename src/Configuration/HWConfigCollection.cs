@@ -190,7 +190,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         {
             // The spec's creator must be a ConfigurationItemCreator, or the cast throws
             // InvalidCastException. Only items of the current tree are looked up.
-            return (ITreeItem) ((ConfigurationItemCreator) sysSpec.GetCreator()).GetTreeItem(modulePosition);
+            return ((ConfigurationItemCreator) sysSpec.GetCreator()).GetTreeItem(modulePosition);
         }
 
         IEnumerator<BlockWrapper> IEnumerable<BlockWrapper>.GetEnumerator()

@@ -97,7 +97,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         {
             get
             {
-                return treeRoot as ITreeItem;
+                return treeRoot;
             }
             set
             {

@@ -21,7 +21,6 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
 		{
 			this.channel = channel;
 			this.parent = parent;
-			int i = channel.ModulePorts.Count;
 		}
 
 		#endregion

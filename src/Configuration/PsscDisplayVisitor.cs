@@ -13,7 +13,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
     [DisplayVisitor("PSSC")]
     public class PsscDisplayVisitor : DataDisplayVisitor
     {
-        private IRunTask topology;
+        private IRunTask module;
 
         /// <summary>
         /// The module is injected through the parameter named "ConfigurationElement". While it is
@@ -22,8 +22,8 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         [Parameter("ConfigurationElement")]
         public IRunTask Module
         {
-            get { return this.topology; }
-            set { this.topology = value; }
+            get { return this.module; }
+            set { this.module = value; }
         }
 
         /// <summary>
@@ -37,10 +37,9 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             // When hwObject is not an IRunTask nothing runs. Activation runs before execution, and
             // both get the same data.
             IRunTask module = hwObject as IRunTask;
-            IWorkingNode monitoring = workingNode;
             Dictionary<string, object> data = new Dictionary<string, object>(2);
 
-            data.Add("Monitoring", monitoring);
+            data.Add("Monitoring", workingNode);
             data.Add("MonitoringType", monitoringType);
             data.Add("HardwareObject", hwObject);
             if (module != null)
@@ -82,7 +81,6 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                 OnPropertyShow(workingValue);
             else
             {
-                torneTec.HostCoreServer.SystemConfiguration.ISubBlock parentBlock = subBlock.ParentBlock;
                 OnPropertyShow(workingValue);
             }
         }

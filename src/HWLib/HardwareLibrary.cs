@@ -33,7 +33,7 @@ namespace torneTec.HostCoreServer.HWSystem.HWLib
                 var items = creator.CreateTreeItems(item.GetMemento(), itemCreator);
                 // The created items are keyed by position. Only the item at the element's own
                 // position goes under the root.
-                rootItem.Add((ITreeItem)items[item.ModulePosition]);
+                rootItem.Add(items[item.ModulePosition]);
             }
 
             return rootItem;

@@ -44,7 +44,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.Translation
 
       if (property == TranslatableProperty.DisplayName)
       {
-        return channelPin.Name; ;
+        return channelPin.Name;
       }
 
       return null;
