@@ -1,4 +1,5 @@
 using torneTec.HostCoreServer.AssemblyLoad;
+using torneTec.HostCoreServer.HWSystem.Builder.Adders;
 using torneTec.HostCoreServer.HWSystem.Configuration.Interfaces;
 using torneTec.HostCoreServer.HWSystem.Frame;
 using torneTec.HostCoreServer.SystemConfiguration;
@@ -55,7 +56,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
       {
         // Only the first IONode with DSNumber 2901 becomes the "BatteryControl" context. The casts
         // throw InvalidCastException for elements that are not IHWSystemTreeItem.
-        if (ioNode.ModulePosition.DSNumber == 2901)
+        if (ioNode.ModulePosition.DSNumber == BatteryControlBoardAdder.ControlBoardDsNumber)
         {
           IConsistentElement dm = GetDataModelNode(((IHWSystemTreeItem)ioNode).Properties);
           adder("BatteryControl", dm);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using torneTec.HostCoreServer.HWSystem.Builder.Interfaces;
+using torneTec.HostCoreServer.HWSystem.Builder.TopologyEditing;
 using torneTec.HostCoreServer.HWSystem.Frame;
 
 namespace torneTec.HostCoreServer.HWSystem.Builder.Adders
@@ -25,7 +26,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Adders
             {
                 foreach (var boardGroup in FilterIOBoards(availableItems))
                 {
-                    for (uint i = 1; i <= 13; ++i)
+                    for (uint i = 1; i <= SmartHilSystemBuilder.MaxSlotCount; ++i)
                     {
                         childs.Add(new ModulePosition(1,1,1,1,i, boardGroup.DSNumber, "IONode"));
                     }

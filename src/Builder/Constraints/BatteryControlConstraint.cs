@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using torneTec.HostCoreServer.HWSystem.Builder.Adders;
 using torneTec.HostCoreServer.HWSystem.Builder.Interfaces;
 using torneTec.HostCoreServer.HWSystem.Frame;
 
@@ -11,7 +12,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Constraints
             var result = true;
             // Board 2901 is allowed only in slot 16. Every other board number passes this check
             // unchanged.
-            if (position.DSNumber == 2901 && position.Slot != 16)
+            if (position.DSNumber == BatteryControlBoardAdder.ControlBoardDsNumber && position.Slot != 16)
             {
                 result = false;
             }

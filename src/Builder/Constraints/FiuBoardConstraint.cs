@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using torneTec.HostCoreServer.HWSystem.Builder.Adders;
 using torneTec.HostCoreServer.HWSystem.Builder.Interfaces;
 using torneTec.HostCoreServer.HWSystem.Frame;
 
@@ -11,7 +12,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Constraints
             var result = true;
             // Board 2642 is allowed only in slot 14. Every other board number passes this check
             // unchanged.
-            if (position.DSNumber == 2642 && position.Slot != 14)
+            if (position.DSNumber == FiuAdder.FiuBoardDsNumber && position.Slot != 14)
             {
                 result = false;
             }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using torneTec.HostCoreServer.HWSystem.Builder.Adders;
 using torneTec.HostCoreServer.HWSystem.Builder.Interfaces;
+using torneTec.HostCoreServer.HWSystem.Builder.TopologyEditing;
 using torneTec.HostCoreServer.HWSystem.Frame;
 
 namespace torneTec.HostCoreServer.HWSystem.Builder.Constraints
@@ -57,15 +59,15 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Constraints
         /// </summary>
         private bool FitsBoardInStack(ModulePosition moduleId)
         {
-            if (moduleId.DSNumber == 2642 && moduleId.Slot == 14)
+            if (moduleId.DSNumber == FiuAdder.FiuBoardDsNumber && moduleId.Slot == 14)
                 return true;
-            if (moduleId.DSNumber == 2901 && moduleId.Slot == 16)
+            if (moduleId.DSNumber == BatteryControlBoardAdder.ControlBoardDsNumber && moduleId.Slot == 16)
                 return true;
 
             var result = true;
             
             
-            if ((moduleId.Slot + NumberOfSlotsUsed(moduleId) - 1) > 13)
+            if ((moduleId.Slot + NumberOfSlotsUsed(moduleId) - 1) > SmartHilSystemBuilder.MaxSlotCount)
             {
                 result = false;
             }

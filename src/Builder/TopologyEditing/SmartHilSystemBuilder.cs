@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using torneTec.HostCoreServer.HWSystem.Builder.Adders;
 using torneTec.HostCoreServer.HWSystem.Builder.Interfaces;
 using torneTec.HostCoreServer.HWSystem.Builder.Rules;
 using torneTec.HostCoreServer.HWSystem.Configuration;
@@ -86,7 +87,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.TopologyEditing
                     TopologyBuilder.Add(new ModulePosition(1, 1, 0, 0, 0, 0, "Rack"));
                     TopologyBuilder.Add(new ModulePosition(1, 1, 1, 0, 0, 0, "Unit"));
                     TopologyBuilder.Add(new ModulePosition(1, 1, 1, 1, 1, 2510, "CN"));
-                    TopologyBuilder.Add(new ModulePosition(1, 1, 1, 1, 16, 2901, "IONode"));
+                    TopologyBuilder.Add(new ModulePosition(1, 1, 1, 1, 16, BatteryControlBoardAdder.ControlBoardDsNumber, "IONode"));
                     TopologyBuilder.Add(new ModulePosition(1, 1, 1, 1, 1, 0, "CON"));
                     break;
                 default:
@@ -316,7 +317,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.TopologyEditing
             return topologyClasses;
         }
 
-        private ICollection<torneTec.HostCoreServer.HWSystem.Frame.IHardwareObject> GetExistingHardwareElements()
+        private ICollection<IHardwareObject> GetExistingHardwareElements()
         {
             return TopologyBuilder.GetResult().GetElements(null);
         }

@@ -11,7 +11,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public BoardIsMissing(string Board, string Slot) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 1;
             DialogFormat = DialogFormat.AllUserModesLegacy;

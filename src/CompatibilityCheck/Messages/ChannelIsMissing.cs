@@ -11,7 +11,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public ChannelIsMissing(string param1) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 2;
             DialogFormat = DialogFormat.AllUserModesLegacy;

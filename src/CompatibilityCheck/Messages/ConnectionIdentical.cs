@@ -10,7 +10,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public ConnectionIdentical(object param1) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 9;
             DialogFormat = DialogFormat.AllUserModesLegacy;

@@ -10,7 +10,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public NewParameter(string param1, object param2) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 5;
             DialogFormat = DialogFormat.AllUserModesLegacy;

@@ -10,7 +10,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public NewPinconnection(string param1, string param2) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 7;
             DialogFormat = DialogFormat.AllUserModesLegacy;

@@ -11,7 +11,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public ParameterChanged(string param1, object param2, object param3) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 4;
             DialogFormat = DialogFormat.AllUserModesLegacy;

@@ -11,7 +11,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public ParameterIsMissing(object param1, object param2) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 6;
             DialogFormat = DialogFormat.AllUserModesLegacy;

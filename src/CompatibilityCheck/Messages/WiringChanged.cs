@@ -10,7 +10,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
         public WiringChanged(string param1, object param2) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
-            MainModuleNumber = 211;
+            MainModuleNumber = MessageHandlerConstants.mainModuleNo;
             SubModuleNumber = 54;
             MessageCode = 3;
             DialogFormat = DialogFormat.AllUserModesLegacy;

@@ -17,7 +17,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
     public class CompatibilityCheck
     {
         private const int Sub = 54;
-        private const int Main = 0xd3;
+        private static readonly int Main = MessageHandlerConstants.mainModuleNo;
         private const string ModuleName = "";
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
                     // Main and Sub are passed with every open call. OpenComponent and
                     // CloseComponent bracket the whole traversal so all messages fall under
                     // treeRoot.
-                    manager.OpenComponent(treeRoot, "", Main, Sub);
+                    manager.OpenComponent(treeRoot, ModuleName, Main, Sub);
                     TraverseDiff(manager, result);
                     manager.CloseComponent(treeRoot);
                 }
@@ -116,7 +116,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
             // board also lists its channels.
             if (result.IsMissing)
             {
-                var missingContext = comparer.OpenContext(Dummy, "", Main, Sub);
+                var missingContext = comparer.OpenContext(Dummy, ModuleName, Main, Sub);
                 var board = result as IBoardResult;
                 if (board != null)
                 {
@@ -133,7 +133,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
                 return;
             }
 
-            string context = comparer.OpenContext(Dummy, "", Main, Sub);
+            string context = comparer.OpenContext(Dummy, ModuleName, Main, Sub);
             
             // Reports this object's parameter differences first, then its board channels, then its
             // children, which fixes the message order.
@@ -161,12 +161,12 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
         {
             foreach (IChannelResult channel in boardResult.Channels)
             {
-                string channelContext = comparer.OpenContext(Dummy, "", Main, Sub);
+                string channelContext = comparer.OpenContext(Dummy, ModuleName, Main, Sub);
                 PrintMatch(comparer, channel);
 
                 foreach (ISignalResult signalResult in channel.Signals)
                 {
-                    string signalContext = comparer.OpenContext(Dummy, "", Main, Sub);
+                    string signalContext = comparer.OpenContext(Dummy, ModuleName, Main, Sub);
 
                     // Materialized so it can be counted and joined, e.g. pins "A1" and "A2" become
                     // "A1, A2".

@@ -33,8 +33,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.Translation
 
     protected override IList<string> ResolveResourceFilenames(object entity, string domain)
     {
-      // The same name as StructureItemTranslator.MainResourceFile, written as a literal.
-      return new List<string>(new string[] { "TypeATopology" });
+      return new List<string>(new string[] { StructureItemTranslator.MainResourceFile });
     }
 
     protected override object GetDefaultReturnValue(object entity, TranslatableProperty property, object value, string domain, ITranslationContext tc)
