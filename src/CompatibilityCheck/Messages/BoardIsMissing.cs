@@ -8,7 +8,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class BoardIsMissing : BaseMessage
     {
-        public BoardIsMissing(string Board, string Slot) : base(Severity.Error)
+        public BoardIsMissing(string board, string slot) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -16,10 +16,10 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 1;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            // Board comes first and Slot second, so the message text must refer to them in that
+            // The board comes first and the slot second, so the message text must refer to them in that
             // order.
-            AddParameter(Board);
-            AddParameter(Slot);
+            AddParameter(board);
+            AddParameter(slot);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class ChannelIsMissing : BaseMessage
     {
-        public ChannelIsMissing(string param1) : base(Severity.Error)
+        public ChannelIsMissing(string address) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -17,7 +17,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
             // The only parameter, so the message text can reference just one placeholder.
-            AddParameter(param1);
+            AddParameter(address);
         }
     }
 }

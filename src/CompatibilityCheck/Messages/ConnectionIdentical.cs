@@ -7,7 +7,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class ConnectionIdentical : BaseMessage
     {
-        public ConnectionIdentical(object param1) : base(Severity.Error)
+        public ConnectionIdentical(object identicalPins) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -16,7 +16,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
             // Takes any object, so its shown text comes from that object's own string conversion.
-            AddParameter(param1);
+            AddParameter(identicalPins);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class MissingOldPins : BaseMessage
     {
-        public MissingOldPins(string param1, string param2) : base(Severity.Error)
+        public MissingOldPins(string signal, string missingPins) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -15,9 +15,9 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 8;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            AddParameter(param1);
+            AddParameter(signal);
             // Argument order is kept, so the message text must expect this order.
-            AddParameter(param2);
+            AddParameter(missingPins);
         }
     }
 }

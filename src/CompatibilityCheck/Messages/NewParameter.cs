@@ -7,7 +7,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class NewParameter : BaseMessage
     {
-        public NewParameter(string param1, object param2) : base(Severity.Error)
+        public NewParameter(string name, object value) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -15,9 +15,9 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 5;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            AddParameter(param1);
+            AddParameter(name);
             // Added after the name, so it always takes the second position in the message.
-            AddParameter(param2);
+            AddParameter(value);
         }
     }
 }

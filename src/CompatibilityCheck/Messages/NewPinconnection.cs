@@ -7,7 +7,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class NewPinconnection : BaseMessage
     {
-        public NewPinconnection(string param1, string param2) : base(Severity.Error)
+        public NewPinconnection(string signal, string addedPins) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -15,9 +15,9 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 7;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            AddParameter(param1);
+            AddParameter(signal);
             // Both values are strings and keep argument order inside the message.
-            AddParameter(param2);
+            AddParameter(addedPins);
         }
     }
 }

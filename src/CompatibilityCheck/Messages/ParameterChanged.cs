@@ -8,7 +8,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class ParameterChanged : BaseMessage
     {
-        public ParameterChanged(string param1, object param2, object param3) : base(Severity.Error)
+        public ParameterChanged(string name, object value, object changedValue) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -16,11 +16,11 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 4;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            AddParameter(param1);
-            AddParameter(param2);
+            AddParameter(name);
+            AddParameter(value);
             // Parameters are added in argument order; swapping the arguments swaps them in the
             // message.
-            AddParameter(param3);
+            AddParameter(changedValue);
         }
     }
 }

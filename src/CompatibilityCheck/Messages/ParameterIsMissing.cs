@@ -8,7 +8,7 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
     /// </summary>
     public class ParameterIsMissing : BaseMessage
     {
-        public ParameterIsMissing(object param1, object param2) : base(Severity.Error)
+        public ParameterIsMissing(object name, object value) : base(Severity.Error)
         {
             ModuleName = "CompatibilityCheck";
             MainModuleNumber = MessageHandlerConstants.mainModuleNo;
@@ -16,9 +16,9 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 6;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            AddParameter(param1);
+            AddParameter(name);
             // Order matters: the message text reads the parameters by position, first then second.
-            AddParameter(param2);
+            AddParameter(value);
         }
     }
 }

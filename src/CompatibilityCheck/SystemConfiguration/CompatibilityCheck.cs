@@ -174,23 +174,23 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.SystemConfiguratio
                     if (missing.Length != 0)
                     {
                         string missingSignals = string.Join(", ", missing);
-                        var query = new MissingOldPins(signalResult.Name, missingSignals);
-                        comparer.AddMessage(new MessageParameters(query));
+                        var message = new MissingOldPins(signalResult.Name, missingSignals);
+                        comparer.AddMessage(new MessageParameters(message));
                     }
 
                     string[] added = new List<string>(signalResult.Added).ToArray();
                     if (added.Length != 0)
                     {
                         string addedSignals = string.Join(", ", added);
-                        var query = new NewPinconnection(signalResult.Name, addedSignals);
-                        comparer.AddMessage(new MessageParameters(query));
+                        var message = new NewPinconnection(signalResult.Name, addedSignals);
+                        comparer.AddMessage(new MessageParameters(message));
                     }
 
                     string[] identical = new List<string>(signalResult.Identical).ToArray();
                     if (identical.Length != 0)
                     {
-                        var query = new ConnectionIdentical(string.Join(", ", identical));
-                        comparer.AddMessage(new MessageParameters(query));
+                        var message = new ConnectionIdentical(string.Join(", ", identical));
+                        comparer.AddMessage(new MessageParameters(message));
                     }
                     comparer.CloseContext(signalContext);
                 }
