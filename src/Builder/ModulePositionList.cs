@@ -30,15 +30,15 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
             // A position equal to one already held is skipped before any constraint runs.
             if (!positions.Contains(position))
             {
-                var flag = true;
+                var accepted = true;
                 foreach (var constraint in constraints)
                 {
                     // After one constraint fails, && short-circuits and later constraints are not
                     // asked. With no constraints, every new position is accepted.
-                    flag = flag && constraint.IsValidPosition(position, usedObjects, prototypes);
+                    accepted = accepted && constraint.IsValidPosition(position, usedObjects, prototypes);
                 }
 
-                if (flag)
+                if (accepted)
                 {
                     positions.Add(position);
                 }

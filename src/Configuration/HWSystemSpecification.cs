@@ -576,10 +576,10 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             }
         }
 
-        private void AddTreeItem(ModulePosition wrapper, IStructureItem transientItem)
+        private void AddTreeItem(ModulePosition position, IStructureItem transientItem)
         {
             // Throws ArgumentException if the position already has an item.
-            allTreeItems.Add(wrapper, transientItem);
+            allTreeItems.Add(position, transientItem);
         }
 
         private void CleanTopologyEvents()

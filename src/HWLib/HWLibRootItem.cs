@@ -33,7 +33,7 @@ namespace torneTec.HostCoreServer.HWSystem.HWLib
             }
         }
 
-        public global::System.Collections.IList ExistingBlocks
+        public System.Collections.IList ExistingBlocks
         {
             get
             {
@@ -57,7 +57,7 @@ namespace torneTec.HostCoreServer.HWSystem.HWLib
             }
         }
 
-        public global::torneTec.HostCoreServer.IConsistentNode Properties
+        public IConsistentNode Properties
         {
             get
             {
@@ -73,7 +73,7 @@ namespace torneTec.HostCoreServer.HWSystem.HWLib
             }
         }
 
-        public global::System.Collections.ICollection SubTreeItems
+        public System.Collections.ICollection SubTreeItems
         {
             get
             {

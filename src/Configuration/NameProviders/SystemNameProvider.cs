@@ -26,11 +26,11 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.NameProviders
             string realName = this.item.InternalName;
             IConsistentValue value;
             string stackName = "";
-            IConsistentElement intNode;
+            IConsistentElement cnContext;
             // The CN context must be an IConsistentNode or the cast throws. Without a CN context,
             // no lookup happens.
-            if (this.item.Contexts.TryGetValue("CN", out intNode) &&
-                ((IConsistentNode)intNode).TryGetValue(
+            if (this.item.Contexts.TryGetValue("CN", out cnContext) &&
+                ((IConsistentNode)cnContext).TryGetValue(
                         "STACKNAME",
                             out value))
             {

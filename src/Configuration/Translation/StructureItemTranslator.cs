@@ -115,9 +115,9 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.Translation
     /// <summary>
     /// The match is case-sensitive, and an unknown type yields null.
     /// </summary>
-    private static string GetIconName(string id)
+    private static string GetIconName(string moduleType)
     {
-      switch (id)
+      switch (moduleType)
       {
         case "CN":
           return "Board-CN.svg.16x16.png";

@@ -10,16 +10,16 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.Translation
     protected override Dictionary<object, string> GetEntityKeys(object entity, TranslatableProperty property)
     {
       Dictionary<object, string> entities = new Dictionary<object, string>();
-      TopologyHWSystemClassBase interfaceCompound = entity as TopologyHWSystemClassBase;
+      TopologyHWSystemClassBase topologyClass = entity as TopologyHWSystemClassBase;
 
-      if (interfaceCompound != null)
+      if (topologyClass != null)
       {
           switch (property)
           {
             case TranslatableProperty.DisplayName:
               // Only the display name is keyed, and every topology class uses the same resource
               // key.
-              entities.Add(interfaceCompound, "Display_NAME");
+              entities.Add(topologyClass, "Display_NAME");
               break;
           }
 
@@ -29,12 +29,12 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.Translation
 
     protected override IList<string> ResolveResourceFilenames(object entity, string domain)
     {
-      TopologyHWSystemClassBase interfaceCompound = entity as TopologyHWSystemClassBase;
-      if (interfaceCompound != null)
+      TopologyHWSystemClassBase topologyClass = entity as TopologyHWSystemClassBase;
+      if (topologyClass != null)
       {
         // The resource file is DS plus the number, e.g. 7 gives "DS7". There is no main-file
         // fallback and no DSNumber 0 case.
-        return new string[] { string.Format("DS{0}", interfaceCompound.Position.DSNumber) };
+        return new string[] { string.Format("DS{0}", topologyClass.Position.DSNumber) };
       }
       return new string[] { };
     }
@@ -43,10 +43,10 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration.Translation
     {
       // The fallback is an empty string, not null, for other entities or properties.
       string returnValue = "";
-      TopologyHWSystemClassBase interfaceCompound = entity as TopologyHWSystemClassBase;
+      TopologyHWSystemClassBase topologyClass = entity as TopologyHWSystemClassBase;
 
-      if((interfaceCompound != null) && (property == TranslatableProperty.DisplayName))
-        returnValue = interfaceCompound.Name;
+      if((topologyClass != null) && (property == TranslatableProperty.DisplayName))
+        returnValue = topologyClass.Name;
       
       return returnValue;
     }

@@ -1,7 +1,7 @@
 using torneTec.Common.MessageHandler;
 using System.Collections;
 using System.Collections.Generic;
-using MessageHandler = torneTec.HostCoreServer.SystemConfiguration.IMessageParameters;
+using torneTec.HostCoreServer.SystemConfiguration;
 
 namespace torneTec.HostCoreServer.CompatibilityCheck.SystemConfiguration
 {
@@ -9,7 +9,7 @@ namespace torneTec.HostCoreServer.CompatibilityCheck.SystemConfiguration
     /// Holds a message code and a flat list of parameter values. A BaseMessage is reduced to the
     /// values of its parameters.
     /// </summary>
-    public class MessageParameters : MessageHandler
+    public class MessageParameters : IMessageParameters
     {
         private int code;
 
