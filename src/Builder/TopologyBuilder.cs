@@ -21,7 +21,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
 
         private IHWLib lib;
 
-        private Dictionary<uint, IHardwareObject> loadedOjbects;
+        private Dictionary<uint, IHardwareObject> loadedObjects;
         /// <summary>
         /// Adds one element by module type. Unknown types add nothing, but wiring is still
         /// recalculated.
@@ -101,7 +101,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
         public IEnumerator<IHardwareObject> GetEnumerator()
         {
             Init();
-            return loadedOjbects.Values.GetEnumerator();
+            return loadedObjects.Values.GetEnumerator();
         }
 
         public ITopology GetResult()
@@ -121,7 +121,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
         IEnumerator IEnumerable.GetEnumerator()
         {
             Init();
-            return loadedOjbects.Values.GetEnumerator();
+            return loadedObjects.Values.GetEnumerator();
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
         /// </summary>
         private IHardwareObject Get(uint dsNumber, uint slot)
         {
-            loadedOjbects.TryGetValue(dsNumber, out var protoType);
+            loadedObjects.TryGetValue(dsNumber, out var protoType);
 
             IHardwareObject createdObject = null;
 
@@ -201,13 +201,13 @@ namespace torneTec.HostCoreServer.HWSystem.Builder
         /// </summary>
         private void InitObjectList()
         {
-            loadedOjbects = new Dictionary<uint, IHardwareObject>();
+            loadedObjects = new Dictionary<uint, IHardwareObject>();
 
             foreach (var item in Lib.GetAllElements())
             {
-                if (!loadedOjbects.ContainsKey(item.DSNumber))
+                if (!loadedObjects.ContainsKey(item.DSNumber))
                 {
-                    loadedOjbects.Add(item.DSNumber, item);
+                    loadedObjects.Add(item.DSNumber, item);
                 }
             }
         }

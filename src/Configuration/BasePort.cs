@@ -195,7 +195,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         /// <summary>
         /// Defines some property names, the port use.
         /// </summary>
-        internal struct DefaultPorperties
+        internal struct DefaultProperties
         {
             public const string DataType = "DataType";
             public const string Direction = "Direction";

@@ -443,7 +443,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
 
         #endregion Internal
 
-        #region Private Mambers
+        #region Private Members
 
         /// <summary>
         /// One ModuleChannelWrapper per channel, in channel order, each referring back to this
@@ -458,6 +458,6 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             }
             return channels;
         }
-        #endregion Private Mambers
+        #endregion Private Members
     }
 }

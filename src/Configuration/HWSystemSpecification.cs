@@ -437,7 +437,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             }
         }
 
-        internal IStructureItem GetStructurItem(ModulePosition position)
+        internal IStructureItem GetStructureItem(ModulePosition position)
         {
             IStructureItem item;
             allTreeItems.TryGetValue(position, out item);
@@ -601,7 +601,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                 {
                     // Each handler added in ConnectTreeItemEvents must be removed here before the
                     // items are replaced; otherwise discarded items keep raising into this object.
-                    itemEvent.DataChanged -= evenItem_DataChanged;
+                    itemEvent.DataChanged -= itemEvent_DataChanged;
                 }
             }
         }
@@ -610,7 +610,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         {
             foreach (var block in hwConfig.GetConfiguredElements())
             {
-                ((IDisplayItemEvent)block).DataChanged += evenItem_DataChanged;
+                ((IDisplayItemEvent)block).DataChanged += itemEvent_DataChanged;
             }
         }
 
@@ -621,7 +621,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
                 IDisplayItemEvent itemEvent = item as IDisplayItemEvent;
                 if (itemEvent != null)
                 {
-                    itemEvent.DataChanged += evenItem_DataChanged;
+                    itemEvent.DataChanged += itemEvent_DataChanged;
                 }
             }
         }
@@ -652,7 +652,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
         {
             foreach (var block in hwConfig.GetConfiguredElements())
             {
-                ((IDisplayItemEvent)block).DataChanged -= evenItem_DataChanged;
+                ((IDisplayItemEvent)block).DataChanged -= itemEvent_DataChanged;
             }
         }
 
@@ -710,7 +710,7 @@ namespace torneTec.HostCoreServer.HWSystem.Configuration
             }
         }
 
-        private void evenItem_DataChanged(object sender, ModulePositionEventArgs e)
+        private void itemEvent_DataChanged(object sender, ModulePositionEventArgs e)
         {
             using (ITreesEventBroker eventBroker = TreeEventBrokerFactory.Create(this))
             {

@@ -20,14 +20,14 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Adders
         /// </summary>
         /// <param name="childs">List of available boards in the given slot (14)</param>
         /// <param name="parent">Parent hardware object; boards are only added below a system</param>
-        /// <param name="prototyps">Prototype container with the available modules</param>
-        public void Add(IAdderList childs, IHardwareObject parent, IPrototypeContainer prototyps)
+        /// <param name="prototypes">Prototype container with the available modules</param>
+        public void Add(IAdderList childs, IHardwareObject parent, IPrototypeContainer prototypes)
         {
             // One slot-14 IONode position is offered per prototype with board number 2642. This
             // happens only below the system; other parents get nothing.
             if (parent.ModulePosition.ModuleType == "System")
             {
-                foreach (var boardGroup in prototyps)
+                foreach (var boardGroup in prototypes)
                 {
                     if (boardGroup.ModulePosition.DSNumber == FiuBoardDsNumber)
                     {

@@ -7,6 +7,6 @@ namespace torneTec.HostCoreServer.HWSystem.Builder.Interfaces
     /// </summary>
     public interface IItemAdder
     {
-        void Add(IAdderList childs, IHardwareObject parent, IPrototypeContainer prototyps);
+        void Add(IAdderList childs, IHardwareObject parent, IPrototypeContainer prototypes);
     }
 }
