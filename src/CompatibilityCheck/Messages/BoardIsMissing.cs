@@ -16,8 +16,8 @@ namespace torneTec.HostCoreServer.HWSystem.CompatibilityCheck.Messages
             MessageCode = 1;
             DialogFormat = DialogFormat.AllUserModesLegacy;
 
-            // The board comes first and the slot second, so the message text must refer to them in that
-            // order.
+            // The board comes first and the slot second, so the message text must refer to them in
+            // that order.
             AddParameter(board);
             AddParameter(slot);
         }
